@@ -111,10 +111,7 @@ namespace Unity.Netcode
     }
 
     [AttributeUsage(AttributeTargets.Method)]
-    public class ServerRpcAttribute : Attribute
-    {
-        public bool RequireOwnership = true;
-    }
+    public class ServerRpcAttribute : Attribute { }
 
     [AttributeUsage(AttributeTargets.Method)]
     public class ClientRpcAttribute : Attribute { }

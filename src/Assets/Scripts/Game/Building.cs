@@ -46,7 +46,7 @@ public class Building : NetworkBehaviour
 
         // a queued unit is done: it comes out beside the building, for its owner
         Player owner = NetworkManager.Singleton.ConnectedClients[OwnerClientId].PlayerObject.GetComponent<Player>();
-        Rpcs.SpawnOther(producingPrefab.Value, owner.playerHwid.Value, transform.position + transform.TransformDirection(Vector3.right) * 8, transform.rotation, owner.playerColor.Value, false);
+        Rpcs.Spawn("Other/" + producingPrefab.Value, OwnerClientId, transform.position + transform.TransformDirection(Vector3.right) * 8, transform.rotation, owner.playerColor.Value, false);
         queue.Value--;
         if (queue.Value > 0)
         {

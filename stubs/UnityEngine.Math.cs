@@ -35,7 +35,6 @@ namespace UnityEngine
         internal Numerics.Vector3 N => new(x, y, z);
 
         public static Vector3 zero => new(0, 0, 0);
-        public static Vector3 one => new(1, 1, 1);
         public static Vector3 up => new(0, 1, 0);
         public static Vector3 right => new(1, 0, 0);
         public static Vector3 forward => new(0, 0, 1);

@@ -53,7 +53,7 @@ namespace UnityEngine
 
     public class BoxCollider : Collider
     {
-        public Vector3 center, size = Vector3.one;
+        public Vector3 center, size = new(1, 1, 1);
 
         internal bool Hit(Vector3 origin, Vector3 direction, out float distance, out Vector3 normal)
         {

@@ -8,7 +8,9 @@ namespace Unity.Netcode
     public class NetworkManager : MonoBehaviour
     {
         public const ulong ServerClientId = 0;
-        public static NetworkManager Singleton { get; private set; }
+        private static NetworkManager singleton;
+        // as in Netcode, there is none once its object is destroyed
+        public static NetworkManager Singleton => singleton ? singleton : null;
         public NetworkConfig NetworkConfig = new();
         public Dictionary<ulong, NetworkClient> ConnectedClients = new();
 
@@ -19,7 +21,7 @@ namespace Unity.Netcode
 
         public bool StartHost()
         {
-            Singleton = this;
+            singleton = this;
             IsServer = true;
             ConnectedClients[LocalClientId] = new NetworkClient { ClientId = LocalClientId };
             return true;

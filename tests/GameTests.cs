@@ -40,6 +40,13 @@ public class GameTests : SceneTest
         Find("Terrain").SetActive(false);
         Run("640 360");
         Assert.Equal(Vector3.zero, PlayerCamera.instance.terrainHitPoint);
+
+        // offline, with no network manager, the camera still becomes the player's
+        Host.Reset();
+        PlayerCamera offline = new GameObject("Offline Camera").AddComponent<PlayerCamera>();
+        offline.playerCamera = offline.gameObject.AddComponent<Camera>();
+        Run("640 360");
+        Assert.Same(offline, PlayerCamera.instance);
     }
 
     [Fact]

@@ -47,6 +47,25 @@ public class ProductionTests : SceneTest
     }
 
     [Fact]
+    public void TheTabTakesTheTimerOfTheYardItIsOpenedForAfterAnotherYardCancelled()
+    {
+        Building yard = DeployYard();
+        Rpcs.Spawn("Buildings/Allies Construction Yard", Player.instance.OwnerClientId, new Vector3(-15, 0, -6), Quaternion.identity, Player.instance.playerColor.Value, false);
+        string[] startHoldAndCancelOtherYard = { "Mouse0 500 300", "500 300", BarracksButton, "1200 500", "Mouse1 1200 500", "1200 500", "Mouse1 1200 500", "1200 500" };
+        Run(SelectYard, "640 300", BarracksButton, "1200 500");
+        Run(startHoldAndCancelOtherYard);
+        Run(SelectYard, "640 300", "Mouse1 1200 500", "1200 500");
+        Assert.True(yard.onHold.Value);
+
+        Run(BarracksButton, "1200 500");
+        Wait(10.1f);
+        Run(startHoldAndCancelOtherYard);
+        Run(SelectYard, "640 300");
+        Assert.Equal(Pointers.timerFlash, BarracksTimer.color);
+        Assert.Equal(1, BarracksTimer.fillAmount);
+    }
+
+    [Fact]
     public void TheReadyBarracksIsPlacedWhereTheGhostIsForThePlayerInItsColour()
     {
         Building yard = DeployYard();

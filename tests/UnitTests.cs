@@ -21,6 +21,8 @@ public class UnitTests : SceneTest
         Assert.Equal(new Vector2(500, 300), Find("Selection Box").GetComponent<RectTransform>().sizeDelta);
         Run("900 500");
         Assert.Equal(new[] { Mcv }, Selection.selectedUnits);
+        SpawnBarracks();
+        Assert.Empty(Selection.selectedUnits);
         Run("Mouse0 100 100", "100 100");
         Assert.Empty(Selection.selectedUnits);
 
@@ -37,6 +39,13 @@ public class UnitTests : SceneTest
         Assert.InRange(Mcv.transform.position.z, -1f, -0.1f);
         Wait(1);
         Assert.Equal(PlayerCamera.instance.terrainHitPoint, Mcv.transform.position);
+
+        // off the terrain, a right-click sends no one anywhere
+        Vector3 arrived = Mcv.transform.position;
+        Find("Terrain").SetActive(false);
+        Run("Mouse1 640 300", "640 300");
+        Wait(1);
+        Assert.Equal(arrived, Mcv.transform.position);
     }
 
     [Fact]
@@ -53,6 +62,10 @@ public class UnitTests : SceneTest
         Vector3 first = Selection.selectedUnits[0].transform.position, second = Selection.selectedUnits[1].transform.position;
         Assert.Equal(4f, Vector3.Distance(first, second), 3);
         Assert.Equal(PlayerCamera.instance.terrainHitPoint, (first + second) / 2);
+
+        Find("Terrain").SetActive(false);
+        Run("Mouse1 640 300", "Mouse0 Mouse1 640 300");
+        Assert.Null(Find("Formation Ghost"));
     }
 
     [Fact]

@@ -35,7 +35,7 @@ public class PlayerCamera : NetworkBehaviour
                 Cursor.visible = true;
                 loop = false;
             } else {
-                if (!NetworkManager.Singleton.IsConnectedClient || NetworkManager.Singleton == null) {
+                if (NetworkManager.Singleton == null || !NetworkManager.Singleton.IsConnectedClient) {
                     instance = this;
                 } else {
                     gameObject.GetComponentInChildren<Camera>().enabled = false;

@@ -104,9 +104,8 @@ public class PlayerSelectionController : NetworkBehaviour
             if (Physics.Raycast(PlayerCamera.instance.playerCamera.ScreenPointToRay(Input.mousePosition), out RaycastHit j, Mathf.Infinity, terrainMask))
             {
                 hitPoint = j.point;
+                formations.GhostFormation(j.point);
             }
-
-            formations.GhostFormation(j.point);
         }
         else if (Input.GetKeyDown(KeyCode.Mouse1) && selectedUnits.Count > 0)
         {
@@ -114,13 +113,13 @@ public class PlayerSelectionController : NetworkBehaviour
             if (Physics.Raycast(PlayerCamera.instance.playerCamera.ScreenPointToRay(Input.mousePosition), out RaycastHit i, Mathf.Infinity, terrainMask))
             {
                 hitPoint = i.point;
-            }
 
-            // send to server
-            foreach (Unit currentUnit in selectedUnits)
-            {
-                currentUnit.aMoveInProgress = false;
-                currentUnit.MoveUnitServerRpc(i.point);
+                // send to server
+                foreach (Unit currentUnit in selectedUnits)
+                {
+                    currentUnit.aMoveInProgress = false;
+                    currentUnit.MoveUnitServerRpc(i.point);
+                }
             }
         }
         else if (!Input.GetKeyDown(KeyCode.Mouse0) || Input.GetKey(KeyCode.Mouse0) || Input.GetKey(KeyCode.Mouse1))
@@ -155,6 +154,7 @@ public class PlayerSelectionController : NetworkBehaviour
                         if (selectedBuilding != null)
                         {
                             selectedBuilding.SelectBuilding();
+                            bounds = new Bounds();
                             return;
                         }
                     }

@@ -134,6 +134,7 @@ public class UI_AlliesProductionTab : MonoBehaviour
     {
         ResetTimers();
         this.building = building;
+        if (building.producingPrefab.Value == "Allies Barracks Build") { currentTimer = alliesBarracksTimer; buildTime = 10.0f; }
         if (building.isReady.Value)
         {
             flashTimer = StartCoroutine(FlashPanel());

@@ -58,7 +58,9 @@ public class ProductionTests : SceneTest
         Assert.True(yard.onHold.Value);
 
         Run(BarracksButton, "1200 500");
+        Run(startHoldAndCancelOtherYard);
         Wait(10.1f);
+        Assert.Equal("alliesConstructionCompleted", Sound.clip.name);
         Run(startHoldAndCancelOtherYard);
         Run(SelectYard, "640 300");
         Assert.Equal(Pointers.timerFlash, BarracksTimer.color);

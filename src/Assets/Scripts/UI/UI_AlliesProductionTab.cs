@@ -159,6 +159,7 @@ public class UI_AlliesProductionTab : MonoBehaviour
 
     public void Completed()
     {
+        currentTimer = alliesBarracksTimer;
         flashTimer = StartCoroutine(FlashPanel());
         PlayerSoundController.instance.PlaySound(1);
     }

@@ -101,24 +101,24 @@ public class PlayerSelectionController : NetworkBehaviour
             selectionBox.sizeDelta = Vector2.zero;
             selectionBox.gameObject.SetActive(false);
 
-            if (Physics.Raycast(PlayerCamera.instance.playerCamera.ScreenPointToRay(Input.mousePosition), out RaycastHit j, Mathf.Infinity, terrainMask))
+            if (Physics.Raycast(PlayerCamera.instance.playerCamera.ScreenPointToRay(Input.mousePosition), out RaycastHit hit, Mathf.Infinity, terrainMask))
             {
-                hitPoint = j.point;
-                formations.GhostFormation(j.point);
+                hitPoint = hit.point;
+                formations.GhostFormation(hit.point);
             }
         }
         else if (Input.GetKeyDown(KeyCode.Mouse1) && selectedUnits.Count > 0)
         {
             // pathing
-            if (Physics.Raycast(PlayerCamera.instance.playerCamera.ScreenPointToRay(Input.mousePosition), out RaycastHit i, Mathf.Infinity, terrainMask))
+            if (Physics.Raycast(PlayerCamera.instance.playerCamera.ScreenPointToRay(Input.mousePosition), out RaycastHit hit, Mathf.Infinity, terrainMask))
             {
-                hitPoint = i.point;
+                hitPoint = hit.point;
 
                 // send to server
                 foreach (Unit currentUnit in selectedUnits)
                 {
                     currentUnit.aMoveInProgress = false;
-                    currentUnit.MoveUnitServerRpc(i.point);
+                    currentUnit.MoveUnitServerRpc(hit.point);
                 }
             }
         }

@@ -30,8 +30,7 @@ public class Screenshot : MonoBehaviour
         Destroy(texture);
 
         byte[] bytes = screenShot.EncodeToPNG();
-        var filename = path;
-        File.WriteAllBytes(filename, bytes);
-        Debug.Log(string.Format("Screenshot: {0}", filename));
+        File.WriteAllBytes(path, bytes);
+        Debug.Log(string.Format("Screenshot: {0}", path));
     }
 }
